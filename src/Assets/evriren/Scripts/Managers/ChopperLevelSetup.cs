@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ChopperLevelSetup : MonoBehaviour
+{
+
+	public ParkingArea.ParkingAreaTypes parkingAreaType;
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CollisionRespawn : MonoBehaviour
+{
+
+    public RespawnTypes respawnType;
+
+    public enum RespawnTypes { spawnPoint, checkpoint };
+
+}

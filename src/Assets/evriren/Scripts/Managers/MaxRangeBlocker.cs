@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MaxRangeBlocker : MonoBehaviour {
+
+    public float maxRange = 1000.0f;
+    public Vector3 mapCenterOffset = Vector3.zero;
+}
