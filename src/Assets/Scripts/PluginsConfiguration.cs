@@ -1,0 +1,4 @@
+public class PluginsConfiguration
+{
+	public enum ShopItems { unlockCar, unlockLevel }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TouchSteering : SingletonBehaviour<TouchSteering>
+{
+  public float gasValue;
+
+  void Update()
+  {
+    gasValue = Input.GetAxis("Vertical");
+  }
+}
