@@ -571,10 +571,12 @@ public class GUIController : SingletonBehaviour<GUIController>
 
 	public void ShowMoreGames()
 	{
+		panelMoreGames.SetActive(true);
 	}
 
 	public void CloseMoreGames()
 	{
+		panelMoreGames.SetActive(false);
 	}
 
 	public void SharingReplay()
@@ -757,6 +759,13 @@ public class GUIController : SingletonBehaviour<GUIController>
 	{
 		Debug.Log("OnEnable");
 
+		RewardedVideo.onRVInitSuccess += RVInitSuccess;
+		RewardedVideo.onRVInitFail += RVInitFail;
+		RewardedVideo.onRVShowFailEvent += HandleonRVShowFailEvent;
+		RewardedVideo.onRVNoMoreOffers += RVNoMoreOffersEvent;
+		RewardedVideo.onRVAdCredited += RVAdCredited;
+		RewardedVideo.onRVAdDidClose += RVDidClose;
+		RewardedVideo.Start();
 	}
 
 	void HandleonRVShowFailEvent(string obj)
@@ -766,6 +775,12 @@ public class GUIController : SingletonBehaviour<GUIController>
 
 	void OnDisable()
 	{
+		RewardedVideo.onRVInitSuccess -= RVInitSuccess;
+		RewardedVideo.onRVInitFail -= RVInitFail;
+		RewardedVideo.onRVShowFailEvent -= HandleonRVShowFailEvent;
+		RewardedVideo.onRVNoMoreOffers -= RVNoMoreOffersEvent;
+		RewardedVideo.onRVAdCredited -= RVAdCredited;
+		RewardedVideo.onRVAdDidClose -= RVDidClose;
 	}
 
 	void RVInitSuccess(Dictionary<string, object> dict)
@@ -813,6 +828,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 	public void PlayVideo()
 	{
 		StopCountClock();
+		RewardedVideo.ShowVideo();
 	}
 
 	public void ShowVideoPanel(RewardType type)

@@ -52,13 +52,26 @@ public class BaseVehicle : MonoBehaviour{
 
     public virtual bool MostlyStopped()
     {
-        return false;
+        return rigidbody.velocity.magnitude < minParkingSpeed;
     }
 
+
+    void OnCollisionEnter(Collision collision)
+    {
+        CollisionRespawn respawn = collision.gameObject.GetComponent<CollisionRespawn>();
+
+        if (respawn != null && SingletonBehaviour<GameManager>.instance.inGame && !SingletonBehaviour<GameManager>.instance.gameEnded)
+        {
+            respawnAfterContinue = true;
+            respawnPlace = respawn.respawnType;
+            SingletonBehaviour<GameManager>.instance.ShowContinue();
+        }
+    }
 
 
     public virtual void ResumeFromContinue()
     {
+        RespawnAfterContinue();
     }
     
 
