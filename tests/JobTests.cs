@@ -147,8 +147,7 @@ public class JobTests
         Frames(2);
         Assert.True(Gui.parkingEngineWarning.enabled);
         Input.SetAxis("Vertical", 0);
-        Vehicle.rigidbody.velocity = new Vector3(0, 0, 0.1f);
-        Vehicle.minParkingSpeed = 0.1f;
+        Vehicle.rigidbody.velocity = new Vector3(0, 0, 2);
         Frames(2);
         Assert.False(Manager.gameEnded);
 
