@@ -2,7 +2,6 @@
 // Time, Screen, Input, Application, Camera, Rigidbody, audio, GUITexture, Debug, PlayerPrefs, attributes.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -125,10 +124,8 @@ namespace UnityEngine
         public static void DeleteAll() { File.Delete(path); }
         public static string GetString(string key, string defaultValue = "") { return Load().TryGetValue(key, out string v) ? v : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return int.Parse(GetString(key, defaultValue.ToString())); }
-        public static float GetFloat(string key, float defaultValue = 0f) { return float.Parse(GetString(key, defaultValue.ToString("R", CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { Set(key, value); }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-        public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
     }
 
     public class WaitForSeconds
