@@ -53,7 +53,7 @@ namespace UnityEngine
             building = true;
             sceneBuilder(index);
             building = false;
-            foreach (GameObject go in all.ToArray())
+            foreach (GameObject go in all.Where(go => go.transform.parent == null).ToArray())
                 go.Refresh();
         }
 
