@@ -63,8 +63,12 @@ public class JobTests
         Press(KeyCode.Escape);
         Assert.True(Gui.panelLevels.activeSelf);
         Assert.False(Gui.panelSettings.activeSelf);
+        Press(KeyCode.Escape);
+        Assert.True(Gui.panelChooseMode.activeSelf);
 
         Gui.EnterLevels();
+        Gui.EnterShop();
+        Press(KeyCode.Escape);
         Press(KeyCode.Escape);
         Assert.True(Gui.panelChooseMode.activeSelf);
         Press(KeyCode.Escape);

@@ -77,6 +77,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 
 	delegate void VoidDelegate();
 	VoidDelegate backAction = null;
+	VoidDelegate menuBackAction = null;
 
 	bool adForContinue = false;
 
@@ -242,6 +243,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 		DisableAll();
 		panelShop.SetActive(true);
 		AnimatePanel(panelShop);
+		menuBackAction = backAction;
 		backAction = LeaveShop;
 	}
 	public void LeaveShop()
@@ -249,12 +251,14 @@ public class GUIController : SingletonBehaviour<GUIController>
 		panelShop.SetActive(false);
 		currentMenu.SetActive(true);
 		AnimatePanel(currentMenu);
+		backAction = menuBackAction;
 	}
 	public void EnterSettings()
 	{
 		DisableAll();
 		panelSettings.SetActive(true);
 		AnimatePanel(panelSettings);
+		menuBackAction = backAction;
 		backAction = LeaveSettings;
 	}
 	public void LeaveSettings()
@@ -262,6 +266,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 		DisableAll();
 		currentMenu.SetActive(true);
 		AnimatePanel(currentMenu);
+		backAction = menuBackAction;
 	}
 	public void EnterLevels()
 	{

@@ -46,9 +46,15 @@ public class AdsManager : SingletonBehaviour<AdsManager>
                     .Build();
             }
 
+#if UNITY_IOS
+            string adMobMainMenuUnitId = adMobMainMenuUnitIdForIos;
+            string adMobGamePassUnitId = adMobGamePassUnitIdForIos;
+            string adMobGameOverUnitId = adMobGameOverUnitIdForIos;
+#else
             string adMobMainMenuUnitId = adMobMainMenuUnitIdForAndroid;
             string adMobGamePassUnitId = adMobGamePassUnitIdForAndroid;
             string adMobGameOverUnitId = adMobGameOverUnitIdForAndroid;
+#endif
 
             mainMenuAd = new InterstitialAd (adMobMainMenuUnitId);
             mainMenuAd.AdClosed += HandleAdClosed;
@@ -84,9 +90,15 @@ public class AdsManager : SingletonBehaviour<AdsManager>
         Debug.Log ("HandleAdClosed");
         AudioListener.pause = false;
 
+#if UNITY_IOS
+        string adMobMainMenuUnitId = adMobMainMenuUnitIdForIos;
+        string adMobGamePassUnitId = adMobGamePassUnitIdForIos;
+        string adMobGameOverUnitId = adMobGameOverUnitIdForIos;
+#else
         string adMobMainMenuUnitId = adMobMainMenuUnitIdForAndroid;
         string adMobGamePassUnitId = adMobGamePassUnitIdForAndroid;
         string adMobGameOverUnitId = adMobGameOverUnitIdForAndroid;
+#endif
 
         if (object.ReferenceEquals (sender, mainMenuAd))
         {
