@@ -546,7 +546,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 	public void RestorePruchases()
 	{
 
-		SingletonBehaviour<ShopController>.instance.RestorePurchases();
+		ShopController.instance.RestorePurchases();
 	}
 
 	public void VideoNotAvailable(bool continueAd = false)
@@ -596,7 +596,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 	public void ShowContinue()
 	{
 		backAction = null;
-		SingletonBehaviour<VehicleManager>.instance.currentVehicle.SoundOff();
+		VehicleManager.instance.currentVehicle.SoundOff();
 		Time.timeScale = 0;
 		protectionsFromGameModeLabel.text = GameManager.instance.crashProtectionsFromMode == -1
 												|| GameManager.instance.crashProtectionBought ? "unlimited" :
@@ -663,13 +663,13 @@ public class GUIController : SingletonBehaviour<GUIController>
 	}
 	public void ResumeFromContinue()
 	{
-		SingletonBehaviour<VehicleManager>.instance.currentVehicle.Stop();
-		SingletonBehaviour<VehicleManager>.instance.currentVehicle.ResumeFromContinue();
+		VehicleManager.instance.currentVehicle.Stop();
+		VehicleManager.instance.currentVehicle.ResumeFromContinue();
 		Time.timeScale = 1;
 		panelContinue.SetActive(false);
 		panelBuyContinue.SetActive(false);
 		panelGame.SetActive(true);
-		SingletonBehaviour<VehicleManager>.instance.currentVehicle.SoundOn();
+		VehicleManager.instance.currentVehicle.SoundOn();
 		backAction = Pause;
 	}
 

@@ -6,6 +6,6 @@ public class ShopButtons : MonoBehaviour
 
 	public void PromtProduct()
 	{
-		SingletonBehaviour<ShopController>.instance.Purchase(product);
+		ShopController.instance.Purchase(product);
 	}
 }

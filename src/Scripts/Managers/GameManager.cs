@@ -90,9 +90,9 @@ public class GameManager : SingletonBehaviour<GameManager>
     {
         if (!objCreated)
         {
-            DontDestroyOnLoad (SingletonBehaviour<GameManager>.instance);
+            DontDestroyOnLoad (instance);
             objCreated = true;
-            SingletonBehaviour<GameManager>._instance = this;
+            _instance = this;
 
             Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
@@ -241,8 +241,8 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     public void Pause()
     {
-        SingletonBehaviour<TouchSteering>.instance.enabled = false;
-        SingletonBehaviour<VehicleManager>.instance.currentVehicle.SoundOff();
+        TouchSteering.instance.enabled = false;
+        VehicleManager.instance.currentVehicle.SoundOff();
 
         OnPause();
         Time.timeScale = 0;
@@ -251,8 +251,8 @@ public class GameManager : SingletonBehaviour<GameManager>
 
     public void Resume()
     {
-        SingletonBehaviour<TouchSteering>.instance.enabled = true;
-        SingletonBehaviour<VehicleManager>.instance.currentVehicle.SoundOn();
+        TouchSteering.instance.enabled = true;
+        VehicleManager.instance.currentVehicle.SoundOn();
         Time.timeScale = 1;
 
         OnResume();
@@ -341,13 +341,13 @@ public class GameManager : SingletonBehaviour<GameManager>
         {
             gameEnded = true;
 
-            if(win && SingletonBehaviour<VehicleManager>.instance.vehicleType == VehicleManager.VehicleTypes.planes)
+            if(win && VehicleManager.instance.vehicleType == VehicleManager.VehicleTypes.planes)
             {
-                SingletonBehaviour<TouchSteering>.instance.enabled = false;
+                TouchSteering.instance.enabled = false;
 
                 StartCoroutine(GameOver(win, 2.4f));
             }
-            else if(win && SingletonBehaviour<VehicleManager>.instance.vehicleType == VehicleManager.VehicleTypes.choppers)
+            else if(win && VehicleManager.instance.vehicleType == VehicleManager.VehicleTypes.choppers)
             {
                 StartCoroutine(GameOver(win, 0.55f));
             }
@@ -375,19 +375,19 @@ public class GameManager : SingletonBehaviour<GameManager>
                 winSoundSource.Play();
             }
 
-            SaveWonLevel(SingletonBehaviour<GUIController>.instance.timer);
+            SaveWonLevel(GUIController.instance.timer);
 
-            SingletonBehaviour<AdsManager>.instance.ShowAd(AdsManager.AdPlacement.GamePass);
+            AdsManager.instance.ShowAd(AdsManager.AdPlacement.GamePass);
         }
         else
         {
-            SingletonBehaviour<AdsManager>.instance.ShowAd(AdsManager.AdPlacement.GameOver);
+            AdsManager.instance.ShowAd(AdsManager.AdPlacement.GameOver);
         }
 
-        SingletonBehaviour<VehicleManager>.instance.currentVehicle.SoundOff ();
+        VehicleManager.instance.currentVehicle.SoundOff ();
 
         // Don't  count games in case the results panel was Shown for a Multiplayer game
-        if (!SingletonBehaviour<GUIController>.instance.multiplayerGame)
+        if (!GUIController.instance.multiplayerGame)
         {
             gameOverCount++;
         }
@@ -461,7 +461,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 
         inGame = true;
 
-		SingletonBehaviour<VehicleManager>.instance.StartGame();
+		VehicleManager.instance.StartGame();
 
         OnGameStart();
         
@@ -480,12 +480,12 @@ public class GameManager : SingletonBehaviour<GameManager>
             {
                 InnerShowContinue ();
             }
-            else if (SingletonBehaviour<VehicleManager>.instance.vehicleType == VehicleManager.VehicleTypes.planes ||
-                SingletonBehaviour<VehicleManager>.instance.vehicleType == VehicleManager.VehicleTypes.choppers)
+            else if (VehicleManager.instance.vehicleType == VehicleManager.VehicleTypes.planes ||
+                VehicleManager.instance.vehicleType == VehicleManager.VehicleTypes.choppers)
             {
-                SingletonBehaviour<TouchSteering>.instance.enabled = false;
+                TouchSteering.instance.enabled = false;
 
-                SingletonBehaviour<VehicleManager>.instance.playerCamera.SwitchToGameOverCamera(CamSmoothFollow.GameOverCameraTypes.crash);
+                VehicleManager.instance.playerCamera.SwitchToGameOverCamera(CamSmoothFollow.GameOverCameraTypes.crash);
 
                 Invoke("InnerShowContinue", 2.4f);
 

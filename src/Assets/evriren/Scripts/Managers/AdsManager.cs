@@ -126,7 +126,7 @@ public class AdsManager : SingletonBehaviour<AdsManager>
 
     private void ShowAd (InterstitialAd ad)
     {
-        if (SingletonBehaviour<GameManager>.instance.removeAds)
+        if (GameManager.instance.removeAds)
             return;
 
         if (ad.IsLoaded ())

@@ -20,7 +20,7 @@ public class BaseVehicle : MonoBehaviour{
 		
 	public void SoundOn ()
 	{
-		engineSound.mute = SingletonBehaviour<GameManager>.instance.settings.muteFX;
+		engineSound.mute = GameManager.instance.settings.muteFX;
 		engineSound.Play();
 	}
 
@@ -32,9 +32,9 @@ public class BaseVehicle : MonoBehaviour{
             if (respawnPlace == CollisionRespawn.RespawnTypes.spawnPoint)
             {
                 Stop();
-				rigidbody.MovePosition(SingletonBehaviour<VehicleManager>.instance.spawnPoint.position);
-                transform.position = SingletonBehaviour<VehicleManager>.instance.spawnPoint.position;
-                transform.rotation = SingletonBehaviour<VehicleManager>.instance.spawnPoint.rotation;
+				rigidbody.MovePosition(VehicleManager.instance.spawnPoint.position);
+                transform.position = VehicleManager.instance.spawnPoint.position;
+                transform.rotation = VehicleManager.instance.spawnPoint.rotation;
             }
 
             respawnAfterContinue = false;
@@ -60,11 +60,11 @@ public class BaseVehicle : MonoBehaviour{
     {
         CollisionRespawn respawn = collision.gameObject.GetComponent<CollisionRespawn>();
 
-        if (respawn != null && SingletonBehaviour<GameManager>.instance.inGame && !SingletonBehaviour<GameManager>.instance.gameEnded)
+        if (respawn != null && GameManager.instance.inGame && !GameManager.instance.gameEnded)
         {
             respawnAfterContinue = true;
             respawnPlace = respawn.respawnType;
-            SingletonBehaviour<GameManager>.instance.ShowContinue();
+            GameManager.instance.ShowContinue();
         }
     }
 
