@@ -58,7 +58,7 @@ public class VehicleManager : SingletonBehaviour<VehicleManager>
 
     if (vehicleType == VehicleTypes.planes)
     {
-      PlaneLevelSetup setup = GameManager.instance.gameLevels[(int)GameManager.instance.currentLevel].GetComponent<PlaneLevelSetup>();
+      PlaneLevelSetup setup = GameManager.instance.gameLevels[GameManager.instance.currentLevel].GetComponent<PlaneLevelSetup>();
 
       if (setup != null)
       {
@@ -135,7 +135,7 @@ public class VehicleManager : SingletonBehaviour<VehicleManager>
 
       ChopperCamera camera = go.GetComponent<ChopperCamera>();
 
-      ChopperLevelSetup chopperSetup = GameManager.instance.gameLevels[(int)GameManager.instance.currentLevel].GetComponent<ChopperLevelSetup>();
+      ChopperLevelSetup chopperSetup = GameManager.instance.gameLevels[GameManager.instance.currentLevel].GetComponent<ChopperLevelSetup>();
 
       if (chopperSetup != null)
         ParkingArea.instance.parkingAreaType = chopperSetup.parkingAreaType;

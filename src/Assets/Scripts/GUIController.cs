@@ -322,7 +322,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 
 		int lvl = levels.IndexOf(levels.FirstOrDefault(i => i.parent == selected));
 
-		if (GameManager.instance.levelsUnlocked[(int)GameManager.instance.selectedCar][lvl] == 1)
+		if (GameManager.instance.levelsUnlocked[GameManager.instance.selectedCar][lvl] == 1)
 		{
 			GameManager.instance.currentLevel = lvl;
 			if (!multiplayerGame)
@@ -348,7 +348,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 			next = GameManager.instance.currentLevel;
 		}
 
-		if (GameManager.instance.levelsUnlocked[(int)GameManager.instance.selectedCar][next] == 1)
+		if (GameManager.instance.levelsUnlocked[GameManager.instance.selectedCar][next] == 1)
 		{
 			GameManager.instance.currentLevel = next;
 			DisableAll();
@@ -382,13 +382,13 @@ public class GUIController : SingletonBehaviour<GUIController>
 	{
 		for (int i = 0; i < levels.Count; i++)
 		{
-			if (GameManager.instance.levelsUnlocked[(int)GameManager.instance.selectedCar][i] == 1)
+			if (GameManager.instance.levelsUnlocked[GameManager.instance.selectedCar][i] == 1)
 			{
 				levels[i].lockSprite.SetActive(false);
-				levels[i].score.text = GameManager.instance.levelScores[(int)GameManager.instance.selectedCar][i].ToString();
+				levels[i].score.text = GameManager.instance.levelScores[GameManager.instance.selectedCar][i].ToString();
 				for (int j = 0; j < levels[i].stars.Count; j++)
 				{
-					if (GameManager.instance.levelStars[(int)GameManager.instance.selectedCar][i] > j)
+					if (GameManager.instance.levelStars[GameManager.instance.selectedCar][i] > j)
 					{
 						levels[i].stars[j].enabled = true;
 					}
@@ -462,8 +462,8 @@ public class GUIController : SingletonBehaviour<GUIController>
 		else if (win)
 		{
 			currentMenu = panelSummary;
-			summaryScore.text = GameManager.instance.levelScores[(int)GameManager.instance.selectedCar][GameManager.instance.currentLevel].ToString();
-			summaryBestTime.text = System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[(int)GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Minutes.ToString("00") + ":" + System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[(int)GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Seconds.ToString("00");
+			summaryScore.text = GameManager.instance.levelScores[GameManager.instance.selectedCar][GameManager.instance.currentLevel].ToString();
+			summaryBestTime.text = System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Minutes.ToString("00") + ":" + System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Seconds.ToString("00");
 			summaryTime.text = System.TimeSpan.FromSeconds(timer.guiTime).Minutes.ToString("00") + ":" + System.TimeSpan.FromSeconds(timer.guiTime).Seconds.ToString("00");
 			summaryTargetTime.text = System.TimeSpan.FromSeconds(GameManager.instance.targetTimes[GameManager.instance.currentLevel]).Minutes.ToString("00") + ":" + System.TimeSpan.FromSeconds(GameManager.instance.targetTimes[GameManager.instance.currentLevel]).Seconds.ToString("00");
 			summaryLevel.text = "MISSION " + GameManager.instance.currentLevel;
@@ -481,7 +481,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 		else
 		{
 			currentMenu = panelSummaryFailed;
-			summaryFailedBestTime.text = System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[(int)GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Minutes.ToString("00") + ":" + System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[(int)GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Seconds.ToString("00");
+			summaryFailedBestTime.text = System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Minutes.ToString("00") + ":" + System.TimeSpan.FromSeconds(GameManager.instance.levelTimes[GameManager.instance.selectedCar][GameManager.instance.currentLevel]).Seconds.ToString("00");
 			summaryFailedTargetTime.text = System.TimeSpan.FromSeconds(GameManager.instance.targetTimes[GameManager.instance.currentLevel]).Minutes.ToString("00") + ":" + System.TimeSpan.FromSeconds(GameManager.instance.targetTimes[GameManager.instance.currentLevel]).Seconds.ToString("00");
 			summaryFailedLevel.text = "MISSION " + GameManager.instance.currentLevel;
 			panelSummaryFailed.SetActive(true);
@@ -775,7 +775,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 
 	void HandleonRVShowFailEvent(string obj)
 	{
-		MobileNativeMessage m = new MobileNativeMessage("NOT AVAILABLE", "Sorry, there are no videos to view in your location.");
+		new MobileNativeMessage("NOT AVAILABLE", "Sorry, there are no videos to view in your location.");
 	}
 
 	void OnDisable()

@@ -228,11 +228,11 @@ public class GameManager : SingletonBehaviour<GameManager>
             case GameModes.normal:
                 return true;
             case GameModes.baby:
-                return modesUnlocked[0] ? true : false;
+                return modesUnlocked[0];
             case GameModes.kids:
-                return modesUnlocked[1] ? true : false;
+                return modesUnlocked[1];
             case GameModes.fun:
-                return modesUnlocked[2] ? true : false;
+                return modesUnlocked[2];
         }
 
         return false;
@@ -270,7 +270,7 @@ public class GameManager : SingletonBehaviour<GameManager>
     {
         for(int c = 0; c < 3; c++)
         {
-            for (int l = 0; l <= 10; l++)
+            for (int l = 0; l < levels; l++)
             {
                 levelsUnlocked[c][l] = 1;
             }
