@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-// the rules the jobs rest on
+// the rules that play rests on
 public class RuleTests
 {
     [Fact]

@@ -3,8 +3,8 @@ using UnityEngine;
 using Xunit;
 using static Game;
 
-// one short test a job, on the scene the start builds
-public class JobTests
+// the game played through, one thing a player does a test, on the scene the start builds
+public class PlayThroughTests
 {
     [Fact]
     public void StartLoadsTheGameSceneWithSavedProgressAndShowsTheRideMenu()
