@@ -46,15 +46,9 @@ public class AdsManager : SingletonBehaviour<AdsManager>
                     .Build();
             }
 
-#if UNITY_IOS
-            string adMobMainMenuUnitId = adMobMainMenuUnitIdForIos;
-            string adMobGamePassUnitId = adMobGamePassUnitIdForIos;
-            string adMobGameOverUnitId = adMobGameOverUnitIdForIos;
-#else
-            string adMobMainMenuUnitId = adMobMainMenuUnitIdForAndroid;
-            string adMobGamePassUnitId = adMobGamePassUnitIdForAndroid;
-            string adMobGameOverUnitId = adMobGameOverUnitIdForAndroid;
-#endif
+            string adMobMainMenuUnitId = UnitIdForPlatform (adMobMainMenuUnitIdForIos, adMobMainMenuUnitIdForAndroid);
+            string adMobGamePassUnitId = UnitIdForPlatform (adMobGamePassUnitIdForIos, adMobGamePassUnitIdForAndroid);
+            string adMobGameOverUnitId = UnitIdForPlatform (adMobGameOverUnitIdForIos, adMobGameOverUnitIdForAndroid);
 
             mainMenuAd = new InterstitialAd (adMobMainMenuUnitId);
             mainMenuAd.AdClosed += HandleAdClosed;
@@ -78,6 +72,16 @@ public class AdsManager : SingletonBehaviour<AdsManager>
     }
     
 
+    private static string UnitIdForPlatform (string unitIdForIos, string unitIdForAndroid)
+    {
+#if UNITY_IOS
+        return unitIdForIos;
+#else
+        return unitIdForAndroid;
+#endif
+    }
+
+
     private void HandleAdOpened (object sender, System.EventArgs e)
     {
         Debug.Log ("HandleAdOpened");
@@ -90,15 +94,9 @@ public class AdsManager : SingletonBehaviour<AdsManager>
         Debug.Log ("HandleAdClosed");
         AudioListener.pause = false;
 
-#if UNITY_IOS
-        string adMobMainMenuUnitId = adMobMainMenuUnitIdForIos;
-        string adMobGamePassUnitId = adMobGamePassUnitIdForIos;
-        string adMobGameOverUnitId = adMobGameOverUnitIdForIos;
-#else
-        string adMobMainMenuUnitId = adMobMainMenuUnitIdForAndroid;
-        string adMobGamePassUnitId = adMobGamePassUnitIdForAndroid;
-        string adMobGameOverUnitId = adMobGameOverUnitIdForAndroid;
-#endif
+        string adMobMainMenuUnitId = UnitIdForPlatform (adMobMainMenuUnitIdForIos, adMobMainMenuUnitIdForAndroid);
+        string adMobGamePassUnitId = UnitIdForPlatform (adMobGamePassUnitIdForIos, adMobGamePassUnitIdForAndroid);
+        string adMobGameOverUnitId = UnitIdForPlatform (adMobGameOverUnitIdForIos, adMobGameOverUnitIdForAndroid);
 
         if (object.ReferenceEquals (sender, mainMenuAd))
         {
